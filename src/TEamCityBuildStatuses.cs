@@ -1,0 +1,14 @@
+namespace ReportForTeamCityAgent
+{
+    /// <summary>
+    /// Build-configuration statuses in TeamCity
+    /// </summary>
+    public enum TeamcityBuildStatus
+    {
+        Success,
+        Failure,
+        Error,
+        Unknown,
+        NotAvailable,
+    }
+}
