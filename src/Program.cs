@@ -56,7 +56,7 @@ namespace ReportForTeamCityAgent
         {
             agent = agentName;
             count = buildcount;
-            tcClient = new TeamcityClient("teamcity.example", "<user>", "<password>");
+            tcClient = new TeamcityClient(Environment.GetEnvironmentVariable("TEAMCITY_SERVER") ?? "teamcity.example", Environment.GetEnvironmentVariable("TEAMCITY_USER") ?? "<user>", Environment.GetEnvironmentVariable("TEAMCITY_PASSWORD") ?? "<password>");
         }
 
 
