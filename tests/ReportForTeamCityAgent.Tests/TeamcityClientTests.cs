@@ -1,0 +1,41 @@
+using System;
+using System.Net;
+using TeamCity;
+using Xunit;
+
+namespace ReportForTeamCityAgent.Tests
+{
+    public class TeamcityClientTests : IDisposable
+    {
+        private const string NamePath = "/httpAuth/app/rest/buildTypes/id:Shop_Build/name";
+        private string address;
+        private TeamCityServer server;
+
+        public TeamcityClientTests()
+        {
+            server = StandIn.Start(out address);
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+        }
+
+        [Fact]
+        public void RequestsReturnConfigurationName()
+        {
+            TeamcityClient client = new TeamcityClient(address, "admin", "secret");
+
+            Assert.Equal("Shop Build", client.TCGetRequest(NamePath));
+            Assert.Equal("Shop Build", client.GetRequest("http://" + address + NamePath));
+        }
+
+        [Fact]
+        public void WrongPasswordThrowsWebException()
+        {
+            TeamcityClient client = new TeamcityClient(address, "admin", "wrong");
+
+            Assert.Throws<WebException>(() => client.TCGetRequest(NamePath));
+        }
+    }
+}
