@@ -75,7 +75,7 @@ namespace TeamCity
             {
                 if (path == "/httpAuth/app/rest/builds/")
                 {
-                    text = Builds(context.Request.QueryString["locator"] ?? "").ToString();
+                    text = Builds(context.Request.QueryString["locator"]).ToString();
                     response.ContentType = "application/xml";
                 }
                 else if (path.StartsWith("/httpAuth/app/rest/buildTypes/id:") && path.EndsWith("/name"))
@@ -97,10 +97,10 @@ namespace TeamCity
         /// </summary>
         private XElement Builds(string locator)
         {
-            Dictionary<string, string> dimensions = locator.Split(',').Select(d => d.Split(':', 2)).ToDictionary(d => d[0], d => d.Length > 1 ? d[1] : "");
+            Dictionary<string, string> dimensions = locator.Split(',').Select(d => d.Split(':', 2)).ToDictionary(d => d[0], d => d[1]);
             List<XElement> builds = data.Elements("build")
-                .Where(b => (string)b.Attribute("agent") == dimensions.GetValueOrDefault("agentName"))
-                .Take(dimensions.ContainsKey("count") ? int.Parse(dimensions["count"]) : int.MaxValue)
+                .Where(b => (string)b.Attribute("agent") == dimensions["agentName"])
+                .Take(int.Parse(dimensions["count"]))
                 .Select(b =>
                 {
                     XElement build = new XElement(b);

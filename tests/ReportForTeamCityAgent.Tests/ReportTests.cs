@@ -2,26 +2,12 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using TeamCity;
 using Xunit;
 
 namespace ReportForTeamCityAgent.Tests
 {
-    public class ReportTests : IDisposable
+    public class ReportTests : StandIn
     {
-        private string address;
-        private TeamCityServer server;
-
-        public ReportTests()
-        {
-            server = StandIn.Start(out address);
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-        }
-
         [Fact]
         public void ReportShowsLatestSuccessfulBuildOfEachConfiguration()
         {

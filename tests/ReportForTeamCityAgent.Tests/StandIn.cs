@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -6,10 +7,13 @@ using TeamCity;
 namespace ReportForTeamCityAgent.Tests
 {
     /// <summary>
-    /// The TeamCity stand-in on a free loopback port, user "admin", password "secret"
+    /// Starts the TeamCity stand-in on a free loopback port, user "admin", password "secret", for each test
     /// </summary>
-    static class StandIn
+    public abstract class StandIn : IDisposable
     {
+        protected string address;
+        private TeamCityServer server;
+
         // newest first: agent ta-srv001-ss has seven builds, a count of 6 leaves out the last one
         private const string Data = @"<teamcity>
   <buildType id=""Shop_Build"" name=""Shop Build"" />
@@ -27,7 +31,7 @@ namespace ReportForTeamCityAgent.Tests
   <build id=""2"" buildTypeId=""Docs_Publish"" number=""14"" status=""SUCCESS"" state=""finished"" agent=""ta-srv001-ss"" />
 </teamcity>";
 
-        public static TeamCityServer Start(out string address)
+        protected StandIn()
         {
             string dataFile = Path.GetTempFileName();
             File.WriteAllText(dataFile, Data);
@@ -35,9 +39,13 @@ namespace ReportForTeamCityAgent.Tests
             free.Start();
             address = "127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            TeamCityServer server = new TeamCityServer(dataFile, address, "admin", "secret");
+            server = new TeamCityServer(dataFile, address, "admin", "secret");
             server.Start();
-            return server;
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
         }
     }
 }

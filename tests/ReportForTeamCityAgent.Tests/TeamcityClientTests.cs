@@ -1,25 +1,11 @@
-using System;
 using System.Net;
-using TeamCity;
 using Xunit;
 
 namespace ReportForTeamCityAgent.Tests
 {
-    public class TeamcityClientTests : IDisposable
+    public class TeamcityClientTests : StandIn
     {
         private const string NamePath = "/httpAuth/app/rest/buildTypes/id:Shop_Build/name";
-        private string address;
-        private TeamCityServer server;
-
-        public TeamcityClientTests()
-        {
-            server = StandIn.Start(out address);
-        }
-
-        public void Dispose()
-        {
-            server.Stop();
-        }
 
         [Fact]
         public void RequestsReturnConfigurationName()
