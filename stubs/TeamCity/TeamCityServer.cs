@@ -104,12 +104,10 @@ namespace TeamCity
                 .Select(b =>
                 {
                     XElement build = new XElement(b);
-                    build.SetAttributeValue("agent", null);
-                    build.SetAttributeValue("href", "/httpAuth/app/rest/builds/id:" + b.Attribute("id").Value);
                     build.SetAttributeValue("webUrl", string.Format("http://{0}/viewLog.html?buildId={1}", server, b.Attribute("id").Value));
                     return build;
                 }).ToList();
-            return new XElement("builds", new XAttribute("count", builds.Count), new XAttribute("href", "/httpAuth/app/rest/builds/?locator=" + locator), builds);
+            return new XElement("builds", new XAttribute("count", builds.Count), builds);
         }
     }
 }
