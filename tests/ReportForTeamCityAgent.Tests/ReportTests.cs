@@ -32,8 +32,8 @@ namespace ReportForTeamCityAgent.Tests
             Assert.Equal(new[]
             {
                 "<tr> <td valign=top>  All = 6; Show = 2   </td> <td valign=top>   </td> <td valign=top>",
-                "<tr> <td valign=top>  Shop Build   </td> <td valign=top>  212 </td> <td valign=top>  " + string.Format(link, 9),
-                "<tr> <td valign=top>  No \"id\" in XML file:   </td> <td valign=top>  5 </td> <td valign=top>  " + string.Format(link, 4),
+                "<tr> <td valign=top>  Shop Build   </td> <td valign=top>  212 </td> <td valign=top>  " + string.Format(link, 1012),
+                "<tr> <td valign=top>  No \"id\" in XML file:   </td> <td valign=top>  5 </td> <td valign=top>  " + string.Format(link, 1013),
             }, rows);
         }
     }
