@@ -94,7 +94,7 @@ namespace ReportForTeamCityAgent
             string html = startHTML;
             string temp = null;
             int index = 0; // count of printed projects
-            foreach (var build in _builds.build)
+            foreach (var build in _builds.build ?? new buildsBuild[0])
             {
                 string proName = null;
                 proName = GetConfigurationNameById(build.buildTypeId);
@@ -102,7 +102,7 @@ namespace ReportForTeamCityAgent
                 if (proName.Equals("Updater") || proName.Contains("970"))
                     continue;
 
-                if (names.Count(n => n.Contains(proName)) == 0)
+                if (names.Count(n => n.Equals(proName)) == 0)
                 {
                     names.Add(proName);
 
@@ -166,14 +166,14 @@ namespace ReportForTeamCityAgent
 
         public TeamcityClient(string tcUrl, string tcUser, string tcPassword)
         {
-            this.tcUrl = string.Format("http://{0}", tcUrl);
+            this.tcUrl = tcUrl.Contains("://") ? tcUrl : string.Format("https://{0}", tcUrl);
             tcAddress = tcUrl;
             this.tcUser = tcUser;
             this.tcPassword = tcPassword;
             this.requestTimeout = 300; // sec
         }
 
-        public string GetRequest(string url = @"http://teamcity.example")
+        public string GetRequest(string url = @"https://teamcity.example")
         {
             var authInfo = tcUser + ":" + tcPassword;
 

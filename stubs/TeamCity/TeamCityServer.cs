@@ -19,7 +19,7 @@ namespace TeamCity
 
         static void Main(string[] args)
         {
-            TeamCityServer teamCity = new TeamCityServer(args[0], Environment.GetEnvironmentVariable("TEAMCITY_SERVER"),
+            TeamCityServer teamCity = new TeamCityServer(args[0], Environment.GetEnvironmentVariable("TEAMCITY_SERVER").Replace("http://", ""),
                 Environment.GetEnvironmentVariable("TEAMCITY_USER"), Environment.GetEnvironmentVariable("TEAMCITY_PASSWORD"));
             teamCity.Start();
             Console.WriteLine("TeamCity stand-in on http://{0}/, stop with Ctrl+C", teamCity.server);

@@ -18,11 +18,13 @@ namespace ReportForTeamCityAgent.Tests
 
         protected StandIn()
         {
-            // the sample data, with a successful build that has no buildTypeId; agent ta-srv001-ss then has
-            // seven builds, newest first, and a count of 6 leaves out the last one
+            // the sample data, with a successful build that has no buildTypeId and one of a configuration named
+            // "Shop", part of "Shop Build"; agent ta-srv001-ss then has nine builds, newest first
             XElement data = XElement.Load(Path.Combine(AppContext.BaseDirectory, "builds.xml"));
+            data.Add(XElement.Parse(@"<buildType id=""Shop"" name=""Shop"" />"));
             data.Elements("build").Single(b => (string)b.Attribute("id") == "1008").AddAfterSelf(
-                XElement.Parse(@"<build id=""1013"" number=""5"" status=""SUCCESS"" state=""finished"" agent=""ta-srv001-ss"" />"));
+                XElement.Parse(@"<build id=""1013"" number=""5"" status=""SUCCESS"" state=""finished"" agent=""ta-srv001-ss"" />"),
+                XElement.Parse(@"<build id=""1014"" buildTypeId=""Shop"" number=""9"" status=""SUCCESS"" state=""finished"" agent=""ta-srv001-ss"" />"));
             string dataFile = Path.GetTempFileName();
             data.Save(dataFile);
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);

@@ -10,7 +10,16 @@ namespace ReportForTeamCityAgent.Tests
         [Fact]
         public void WrongPasswordThrowsWebException()
         {
-            TeamcityClient client = new TeamcityClient(address, "admin", "wrong");
+            TeamcityClient client = new TeamcityClient("http://" + address, "admin", "wrong");
+
+            Assert.Throws<WebException>(() => client.TCGetRequest(NamePath));
+        }
+
+        [Fact]
+        public void ServerWithoutSchemeIsAskedOverHttps()
+        {
+            // the stand-in speaks plain http only, so an https request fails and sends no password in clear
+            TeamcityClient client = new TeamcityClient(address, "admin", "secret");
 
             Assert.Throws<WebException>(() => client.TCGetRequest(NamePath));
         }
