@@ -25,7 +25,7 @@ namespace ReportForTeamCityAgent
             Console.WriteLine("Example: 300. Recommended to not more than 10000");
             BuildsCount = Convert.ToInt32(Console.ReadLine());
             BuildHistory tcbh = new BuildHistory(AgentName, BuildsCount);
-            tcbh.Data();
+            tcbh.WriteReport();
             Console.Read();
         }
     }
@@ -82,7 +82,7 @@ namespace ReportForTeamCityAgent
             return title;
         }
 
-        public void Data()
+        public void WriteReport()
         {
             string data = GetAgentHistory();
 
@@ -92,7 +92,7 @@ namespace ReportForTeamCityAgent
 
             List<string> names = new List<string>();
             string html = startHTML;
-            string temp = null;
+            string rows = null;
             int index = 0; // count of printed projects
             foreach (var build in _builds.build ?? new buildsBuild[0])
             {
@@ -109,7 +109,7 @@ namespace ReportForTeamCityAgent
                     if (build.status.Contains("SUCCESS"))
                     {
                         Console.WriteLine(proName);
-                        temp += AppendToHTML(proName, build.number, HtmlHyperlink(build.status, build.webUrl));
+                        rows += AppendToHTML(proName, build.number, HtmlHyperlink(build.status, build.webUrl));
                         index++;
                     }
                 }
@@ -118,7 +118,7 @@ namespace ReportForTeamCityAgent
             // add summary
             html += AppendToHTML(string.Format("All = {0}; Show = {1}", _builds.count, index), "", "");
             // add rows
-            html += temp;
+            html += rows;
             // add end of html
             html += endHTML;
 
@@ -149,9 +149,9 @@ namespace ReportForTeamCityAgent
             return "<a href=\"" + link + "\"" + " style=color: #9ACD32>" + message + "</a>";
         }
 
-        private string AppendToHTML(string proect, string buildNumber, string web)
+        private string AppendToHTML(string project, string buildNumber, string web)
         {
-            return string.Format(@"<tr> <td valign=top>  {0}   </td> <td valign=top>  {1} </td> <td valign=top>  {2} " + "\n", proect, buildNumber, web);
+            return string.Format(@"<tr> <td valign=top>  {0}   </td> <td valign=top>  {1} </td> <td valign=top>  {2} " + "\n", project, buildNumber, web);
         }
 
     }
@@ -216,7 +216,7 @@ namespace ReportForTeamCityAgent
         {
             string url = isFullPath ? path : (tcUrl + path);
             var webrequest = WebRequest.Create(url);
-            CreateBase64Autorization(ref webrequest, tcUser, tcPassword);
+            CreateBase64Authorization(ref webrequest, tcUser, tcPassword);
             AddContent(ref webrequest, requestMethod, contentType, content);
             webrequest.Timeout = requestTimeout * 1000;
             using (System.Net.WebResponse webresponse = webrequest.GetResponse())
@@ -248,7 +248,7 @@ namespace ReportForTeamCityAgent
                 requestStream.Close();
             }
         }
-        private void CreateBase64Autorization(ref WebRequest webRequest, string user, string password)
+        private void CreateBase64Authorization(ref WebRequest webRequest, string user, string password)
         {
             byte[] credentialBuffer = Encoding.ASCII.GetBytes(String.Format("{0}:{1}", user, password));
             webRequest.Headers.Add("Authorization", String.Format("Basic {0}", Convert.ToBase64String(credentialBuffer)));
