@@ -16,14 +16,12 @@ namespace ReportForTeamCityAgent
     {
         static void Main(string[] args)
         {
-            string AgentName = null;
-            int BuildsCount = 100;
             Console.WriteLine("Enter name of agent... and count of build...");
             Console.WriteLine("Example: \"ta-srvxxx-ss\"");
-            AgentName = Console.ReadLine();
+            string AgentName = Console.ReadLine();
             Console.WriteLine("Enter last build cout...");
             Console.WriteLine("Example: 300. Recommended to not more than 10000");
-            BuildsCount = Convert.ToInt32(Console.ReadLine());
+            int BuildsCount = Convert.ToInt32(Console.ReadLine());
             BuildHistory tcbh = new BuildHistory(AgentName, BuildsCount);
             tcbh.WriteReport();
             Console.Read();
@@ -96,8 +94,7 @@ namespace ReportForTeamCityAgent
             int index = 0; // count of printed projects
             foreach (var build in _builds.build ?? new buildsBuild[0])
             {
-                string proName = null;
-                proName = GetConfigurationNameById(build.buildTypeId);
+                string proName = GetConfigurationNameById(build.buildTypeId);
 
                 if (proName.Equals("Updater") || proName.Contains("970"))
                     continue;
@@ -124,20 +121,18 @@ namespace ReportForTeamCityAgent
 
             File.WriteAllText(agent + "_report.html", html);
 
-            Console.WriteLine(string.Format("{0} / {1}", _builds.count, index));
+            Console.WriteLine("{0} / {1}", _builds.count, index);
         }
 
         private builds DeserializeObject(string filename)
         {
             Console.WriteLine("Reading with XmlReader");
-            XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(builds));
-            System.IO.FileStream fs = new FileStream(filename, FileMode.Open);
+            XmlSerializer serializer = new XmlSerializer(typeof(builds));
+            FileStream fs = new FileStream(filename, FileMode.Open);
 
             XmlReader reader = XmlTextReader.Create(fs);
 
-            builds b = new builds();
-
-            b = (builds)serializer.Deserialize(reader);
+            builds b = (builds)serializer.Deserialize(reader);
 
             fs.Close();
 
@@ -219,7 +214,7 @@ namespace ReportForTeamCityAgent
             CreateBase64Authorization(ref webrequest, tcUser, tcPassword);
             AddContent(ref webrequest, requestMethod, contentType, content);
             webrequest.Timeout = requestTimeout * 1000;
-            using (System.Net.WebResponse webresponse = webrequest.GetResponse())
+            using (WebResponse webresponse = webrequest.GetResponse())
             {
                 using (Stream tcstream = webresponse.GetResponseStream())
                 {
@@ -242,8 +237,8 @@ namespace ReportForTeamCityAgent
             {
                 webRequest.ContentType = contentType;
                 webRequest.ContentLength = content.Length;
-                System.IO.Stream requestStream = webRequest.GetRequestStream();
-                byte[] bytes = System.Text.Encoding.ASCII.GetBytes(content);
+                Stream requestStream = webRequest.GetRequestStream();
+                byte[] bytes = Encoding.ASCII.GetBytes(content);
                 requestStream.Write(bytes, 0, content.Length);
                 requestStream.Close();
             }
